@@ -34,6 +34,11 @@ public class AssetLoader : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Host that asset bundles are downloaded from when neither Resources nor StreamingAssets has them.
+	/// </summary>
+	public static string AssetHostURL = "http://www.assets-host.example/";
+
 	private static AssetLoader m_this = null;
 	private LoaderInfo[] m_loader_info_list = null;
 	private int m_handle_iterator = 0;
@@ -210,7 +215,7 @@ public class AssetLoader : MonoBehaviour {
 	}
 
 	private static string CreatePathAtAssetBundle(string file_path) {
-		return "http://www.assets-host.example/" + file_path;
+		return AssetHostURL + file_path;
 	}
 
 }

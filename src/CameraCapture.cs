@@ -38,7 +38,7 @@ public class CameraCapture : MonoBehaviour
             m_captureFrame = value;
             // The counter is reset together with the frame count. Zero disables the component, so
             // no copies happen.
-            m_captureCount = value;
+            m_captureCount = 0;
             
             // 撮影しないモードへ.
             if (m_captureFrame == 0) { this.enabled = false; }

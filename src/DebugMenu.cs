@@ -267,14 +267,13 @@ public class DebugMenu : MonoBehaviour
             }
         };
 
-        // The top page has no row for GetDebugMenuList_Resolution, although dg_resolution is built
-        // here.
         DebugItem[] ary_config_menu = new DebugItem[] {
             new DebugItem("!0", "【デバッグメニュー】", DrawContentsText, null, null)
             , new DebugItem("1", "システム ⇒", DrawContentsText, dg_system, null)
             , new DebugItem("2", "セーブデータ ⇒", DrawContentsText, dg_save_data, null)
             , new DebugItem("3", "パズル ⇒", DrawContentsText, dg_puzzle, null)
             , new DebugItem("4", "オブジェクト ⇒", DrawContentsText, dg_object_view, null)
+            , new DebugItem("5", "解像度 ⇒", DrawContentsText, dg_resolution, null)
             , new DebugItem("99", "メニューを閉じる", DrawContentsText, dg_close, null)
         };
 
@@ -443,7 +442,7 @@ public class DebugMenu : MonoBehaviour
         int ctr = 0;
         DebugItem[] ary =
         {
-            new DebugItem("!0", "【⇒ システム】", DrawContentsText, null, null),
+            new DebugItem("!0", "【⇒ セーブデータ】", DrawContentsText, null, null),
             new DebugItem((++ctr).ToString(), "チュートリアルを見たか", DrawContentsTextCheck, TouchContentsTextCheck, param_tutorial),
             new DebugItem((++ctr).ToString(), "BGMを鳴らすか", DrawContentsTextCheck, TouchContentsTextCheck, param_bgm),
             new DebugItem((++ctr).ToString(), "SEを鳴らすか", DrawContentsTextCheck, TouchContentsTextCheck, param_se ),

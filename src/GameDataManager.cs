@@ -32,10 +32,11 @@ public class GameDataManager : MonoBehaviour
 		sm_inctance.m_game_data_table[(int)_type] = _game_data;
 	}
 	/// <summary>
-	/// Only the lyric slot gets an object here; loading into an empty slot is skipped.
+	/// Fills the system text and lyric slots; loading into an empty slot is skipped.
 	/// </summary>
 	private void CreateInstance()
 	{
+		SetGameData(DataType.SystemText,  new GDSText());
 		SetGameData(DataType.SoundLyric,  new GDSLyric());
 	}
 
@@ -63,8 +64,7 @@ public class GameDataManager : MonoBehaviour
 
   private void LoadGameDataStatic()
   {
-	// The system text slot is never filled by CreateInstance, so this call returns without
-	// loading.
+	// システムテキスト
 	LoadGameData(DataType.SystemText, "data/system/system_text_ja.cfg.bytes" );
   }
   /// <summary>

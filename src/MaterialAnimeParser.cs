@@ -43,13 +43,13 @@ public class MaterialAnimeParser : MonoBehaviour
 	// 命令テーブル
 	static ScriptInterpreter.Tag[] m_anime_tag_table = 
 	{
-		new ScriptInterpreter.Tag( MOTION_NAME ),		// MOTION
-		new ScriptInterpreter.Tag( STEP_TIME ),			// STEP
-		new ScriptInterpreter.Tag( ANIME_BEGIN ),		// ANIME
-		new ScriptInterpreter.Tag( ANIME_END ),			// EANIME
-		new ScriptInterpreter.Tag( DATA_BEGIN ),		// DATA
-		new ScriptInterpreter.Tag( DATA_END ),			// EDATA
-		new ScriptInterpreter.Tag( DATA ),				// SET
+		new ScriptInterpreter.Tag( "MOTION", MOTION_NAME ),
+		new ScriptInterpreter.Tag( "STEP", STEP_TIME ),
+		new ScriptInterpreter.Tag( "ANIME", ANIME_BEGIN ),
+		new ScriptInterpreter.Tag( "EANIME", ANIME_END ),
+		new ScriptInterpreter.Tag( "DATA", DATA_BEGIN ),
+		new ScriptInterpreter.Tag( "EDATA", DATA_END ),
+		new ScriptInterpreter.Tag( "SET", DATA ),
 	};
 
 	// ---------------------------------------

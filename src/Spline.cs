@@ -37,10 +37,10 @@ public class Spline
 	// Get interpulated point. 
 	private static Vector3 CalcInterpolatedPoint( Vector3[] _points , float _rat )
 	{
-		int divd_num = _points.Length;
-		int pnt_idx = divd_num - 1;
+		int pnt_idx = _points.Length - 1;
+		int divd_num = pnt_idx;
 		// The span index is kept at most Length-2, so rat 1 evaluates the last span at rate 1.
-		// With 4 points and rat 0.5, the base is 2 and rate is 0.
+		// With 4 points and rat 0.5, the base is 1 and rate is 0.5.
 		int pnt_base_idx = Mathf.Min( (int)( _rat * divd_num ) , pnt_idx - 1 );
 		
 		// Clamping repeats the end points where a neighbour before the first or after the last
@@ -83,8 +83,8 @@ public class Spline
 	// Get interpulated point. 
 	private static Vector2 CalcInterpolatedPoint( Vector2[] _points , float _rat )
 	{
-		int divd_num = _points.Length;
-		int pnt_idx = divd_num - 1;
+		int pnt_idx = _points.Length - 1;
+		int divd_num = pnt_idx;
 		int pnt_base_idx = Mathf.Min( (int)( _rat * divd_num ) , pnt_idx - 1 );
 		
 		int pp1_idx = Mathf.Clamp( pnt_base_idx - 1 , 0 , pnt_idx );
