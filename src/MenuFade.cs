@@ -12,7 +12,7 @@ public class MenuFade : MonoBehaviour
 
 	// フェードアウトにかける時間（秒）.
 	[SerializeField]
-	private float m_fade_time = 0.5f;
+	private float m_fade_time = 1.0f;
 
 	// インスタンス.
 	private static MenuFade s_this = null;
@@ -59,7 +59,7 @@ public class MenuFade : MonoBehaviour
 			return;
 		}
 
-		// Alpha runs 0 to 1 over the fade time, e.g. 0.5 at 0.25 s of 0.5 s.
+		// Alpha runs 0 to 1 over the fade time, e.g. 0.25 at 0.25 s of 1 s.
 		m_now_time += Time.deltaTime;
 		if ( m_now_time >= m_fade_time )
 		{

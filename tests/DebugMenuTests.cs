@@ -24,6 +24,19 @@ public class DebugMenuTests
 		return list;
 	}
 
+	/// <summary>The FPS counter as the game's root holds it (the system page reads it).</summary>
+	static UILabel Fps()
+	{
+		GameObject fps = new GameObject("FpsCounter");
+		fps.SetActive(false);
+		fps.AddComponent<FpsCounter>();
+		GameObject label = new GameObject("Label");
+		label.transform.parent = fps.transform;
+		UILabel text = label.AddComponent<UILabel>();
+		fps.SetActive(true);
+		return text;
+	}
+
 	static string[] Rows(L5UITextList list) { return list.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray(); }
 
 	static GameObject Row(L5UITextList list, string text) { return list.GetComponentsInChildren<UILabel>().First(l => l.text.EndsWith(text)).gameObject; }
@@ -115,6 +128,7 @@ public class DebugMenuTests
 		save.m_clear_count = 0;
 		save.m_combo_max = 998;
 		save.m_score_max = 12345;
+		Fps();
 		L5UITextList list = Menu();
 		Tap(list, "セーブデータ ⇒");
 
@@ -165,13 +179,8 @@ public class DebugMenuTests
 	public void FpsCounterShownFromTheMenuShowsRateAndMemory()
 	{
 		Host.Reset();
-		GameObject fps = new GameObject("FpsCounter");
-		fps.SetActive(false);
-		fps.AddComponent<FpsCounter>();
-		GameObject label = new GameObject("Label");
-		label.transform.parent = fps.transform;
-		UILabel text = label.AddComponent<UILabel>();
-		fps.SetActive(true);
+		UILabel text = Fps();
+		GameObject fps = FpsCounter.Instance.gameObject;
 		Assert.False(fps.activeSelf);
 
 		L5UITextList list = Menu();

@@ -64,20 +64,20 @@ public class TitleFlowTests
 		Assert.InRange(SoundManager.GetVolumeBGM(), 0.01f, 0.99f);
 		Assert.False(MenuFade.IsFadeOut());
 
-		for (int i = 0; i < 8 && title; ++i) Steps(1);
+		for (int i = 0; i < 12 && title; ++i) Steps(1);
 		Assert.False(title);
 		Assert.True(MenuFade.IsFadeOut());
-		Assert.True(ui.enabled);
-		Assert.Null(LocalSceneManager.Instance);
-		Steps(8);
 		Assert.Equal(0.0f, SoundManager.GetVolumeBGM());
 		Assert.True(SoundManager.IsPlayingBGM());
+		Assert.True(ui.enabled);
+		Assert.Null(LocalSceneManager.Instance);
 	}
 
 	[Fact]
 	public void TitleCameraTurnsOrSwings()
 	{
 		Host.Reset();
+		Root();
 		Transform normal = Title(TitleCamera.Type.Normal).GetComponentInChildren<Camera>().transform;
 		Transform front = Title(TitleCamera.Type.Front).GetComponentInChildren<Camera>().transform;
 		Steps(8); // 1 s: 6 degrees a turn of 60 s; the swing starts at 54 s of 60: -15.
