@@ -222,10 +222,11 @@ public class GDSText : GDSBase
   }
 
   /// <summary>
-  /// The handler order here is what the interpreter uses to match tags; TEXT_DATA is not listed.
+  /// The tags the interpreter matches by name.
   /// </summary>
   static readonly ScriptInterpreter.Tag[] sm_tag_table = new ScriptInterpreter.Tag[]
   {
+	new ScriptInterpreter.Tag(TEXT_DATA),
 	// テキスト
 	new ScriptInterpreter.Tag(TEXT_INFO_BEGIN),
 	new ScriptInterpreter.Tag(TEXT_INFO),

@@ -33,8 +33,13 @@ public class GameDataTests : IDisposable
 	{
 		Host.Reset();
 		Root(SrcDir());
-		Host.Step(FRAME);
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { Host.Step(FRAME); }
+		finally { Console.SetOut(console); }
 
+		Assert.DoesNotContain("Error", log.ToString());
 		GDSText text = GameDataManager.SystemText;
 		Assert.Equal("タッチしてスタート", text.SearchTextString("SYS_TITLE"));
 		Assert.Equal("Touch to start", text.SearchText("SYS_TITLE", 1).m_text);
