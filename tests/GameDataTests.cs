@@ -86,7 +86,7 @@ public class GameDataTests : IDisposable
 	}
 
 	[Fact]
-	public void AssetLoader_FindsResourcesThenPackageThenHost_ElseError()
+	public async Task AssetLoader_FindsResourcesThenPackageThenHost_ElseError()
 	{
 		Host.Reset();
 		Directory.CreateDirectory(m_dir + "/Resources");
@@ -107,7 +107,7 @@ public class GameDataTests : IDisposable
 		Task<string> request;
 		AssetLoader.AssetHostURL = Serve(Encoding.UTF8.GetBytes("web"), out request);
 		Assert.Equal("web", Text(AssetLoader.Load("c.txt")));
-		Assert.StartsWith("GET /c.txt.unity3d ", request.Result);
+		Assert.StartsWith("GET /c.txt.unity3d ", await request);
 
 		AssetLoader.AssetHostURL = "http://127.0.0.1:" + ClosedPort() + "/";
 		hdl = AssetLoader.Load("d.txt");
