@@ -29,7 +29,7 @@ public class PuzzleEffectTests
 
 	static Touch Finger(float _x, float _y, int _tap = 1) { return new Touch { position = new Vector2(_x, _y), tapCount = _tap }; }
 
-	static void Near(Vector3 _e, Vector3 _a) { Assert.True(Math.Abs(_e.x - _a.x) + Math.Abs(_e.y - _a.y) + Math.Abs(_e.z - _a.z) < 1e-3f, _e + " != " + _a); }
+	static void Near(Vector3 _e, Vector3 _a) { Assert.True(Math.Abs(_e.x - _a.x) + Math.Abs(_e.y - _a.y) + Math.Abs(_e.z - _a.z) < 1e-3f, $"({_e.x}, {_e.y}, {_e.z}) != ({_a.x}, {_a.y}, {_a.z})"); }
 
 	[Fact]
 	public void ScorePopup_AddsItsPointsToThePuzzleOnceWhen03sIsCrossed()

@@ -22,7 +22,7 @@ public class ScreenFitTests
 		return go;
 	}
 
-	static void Near(Vector3 _e, Vector3 _a) { Assert.True(Math.Abs(_e.x - _a.x) + Math.Abs(_e.y - _a.y) + Math.Abs(_e.z - _a.z) < 1e-2f, _e + " != " + _a); }
+	static void Near(Vector3 _e, Vector3 _a) { Assert.True(Math.Abs(_e.x - _a.x) + Math.Abs(_e.y - _a.y) + Math.Abs(_e.z - _a.z) < 1e-2f, $"({_e.x}, {_e.y}, {_e.z}) != ({_a.x}, {_a.y}, {_a.z})"); }
 
 	static void Near(float _x, float _y, float _w, float _h, Rect _r)
 	{
