@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -91,12 +90,7 @@ public class DebugMenuTests
 		Tap(list, "解像度 ⇒");
 		Assert.Equal(new[] { "640x1136", "1080x1920", "デバッグメニューへ戻る" }, Rows(list));
 
-		TextWriter old = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { Tap(list, "1080x1920"); }
-		finally { Console.SetOut(old); }
-		Assert.Contains("Change Resolution:1080x1920", log.ToString());
+		Assert.Contains("Change Resolution:1080x1920", ConsoleLog.Of(() => Tap(list, "1080x1920")));
 	}
 
 	[Fact]

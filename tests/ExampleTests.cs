@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,14 +8,8 @@ public class ExampleTests
 	public void TheStartRunsTheTitleSceneToItsEnd()
 	{
 		Host.Reset();
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		int code;
-		try { code = Program.Main(new string[0]); }
-		finally { Console.SetOut(console); }
-
-		string text = output.ToString();
+		int code = -1;
+		string text = ConsoleLog.Of(() => code = Program.Main(new string[0]));
 		Assert.Equal(0, code);
 		Assert.Contains("BGM playing: True", text);
 		Assert.Contains("row: [－] FPS表示", text);

@@ -33,13 +33,7 @@ public class GameDataTests : IDisposable
 	{
 		Host.Reset();
 		Root(SrcDir());
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { Host.Step(FRAME); }
-		finally { Console.SetOut(console); }
-
-		Assert.DoesNotContain("Error", log.ToString());
+		Assert.DoesNotContain("Error", ConsoleLog.Of(() => Host.Step(FRAME)));
 		GDSText text = GameDataManager.SystemText;
 		Assert.Equal("タッチしてスタート", text.SearchTextString("SYS_TITLE"));
 		Assert.Equal("Touch to start", text.SearchText("SYS_TITLE", 1).m_text);
@@ -159,21 +153,14 @@ public class GameDataTests : IDisposable
 	{
 		Host.Reset();
 		List<string> seen = new List<string>();
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		bool ok;
-		try
-		{
-			ok = ScriptInterpreter.Parse(Bin(new object[] { "T", "あい", 7, 2.5f, "", -1 }, new object[] { "F" },
-				new object[] { "X", 1 }, new object[] { "T", "z" }), seen, sm_tags);
-		}
-		finally { Console.SetOut(console); }
+		bool ok = false;
+		string log = ConsoleLog.Of(() => ok = ScriptInterpreter.Parse(Bin(new object[] { "T", "あい", 7, 2.5f, "", -1 }, new object[] { "F" },
+			new object[] { "X", 1 }, new object[] { "T", "z" }), seen, sm_tags));
 
 		Assert.True(ok);
 		Assert.Equal("あい|7|2.5||-1/z", string.Join("/", seen));
-		Assert.Contains("Tag Error >> F", output.ToString());
-		Assert.Contains("Tag Error >> " + CRC.CRC32("X"), output.ToString());
+		Assert.Contains("Tag Error >> F", log);
+		Assert.Contains("Tag Error >> " + CRC.CRC32("X"), log);
 	}
 
 	[Fact]

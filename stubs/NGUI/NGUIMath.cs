@@ -13,8 +13,6 @@ public static class NGUIMath
 	public static Bounds CalculateRelativeWidgetBounds(Transform root)
 	{
 		UIWidget[] widgets = root.GetComponentsInChildren<UIWidget>(false);
-		if (widgets.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
-
 		bool first = true;
 		Bounds b = new Bounds(Vector3.zero, Vector3.zero);
 		foreach (UIWidget w in widgets)

@@ -138,7 +138,6 @@ namespace UnityEngine
 			m_extents = size * 0.5f;
 		}
 
-		public Vector3 center => m_center;
 		public Vector3 size => m_extents * 2.0f;
 		public Vector3 min => m_center - m_extents;
 		public Vector3 max => m_center + m_extents;
