@@ -748,10 +748,10 @@ public class DebugMenu : MonoBehaviour
         {
             if (_prm.opEvent == L5UITextList.OperateEvent.Click)
             {
-                // The cast relies on contents_param being the Resolution attached below. The row
-                // only logs the size.
+                // The cast relies on contents_param being the Resolution attached below.
                 Resolution res = (Resolution)_dbg_item.contents_param;
                 Debug.Log("Change Resolution:" + res.x.ToString() + "x" + res.y.ToString());
+                Screen.SetResolution(res.x, res.y, true);
             }
         };
 

@@ -107,9 +107,9 @@ public class MenuFlick : MonoBehaviour
   //---------------------------------------------------------
   void Awake()
   {
-    // Walks from this object up through its ancestors, but the loop ends before the top-most
-    // transform is checked; m_root stays null if no UIRoot is found.
-    for( Transform cur_tm=base.gameObject.transform ; cur_tm.parent!=null ; cur_tm=cur_tm.parent ){
+    // Walks from this object up through its ancestors to the top-most transform, which is checked
+    // too; m_root stays null if no UIRoot is found.
+    for( Transform cur_tm=base.gameObject.transform ; cur_tm!=null ; cur_tm=cur_tm.parent ){
       UIRoot root = cur_tm.gameObject.GetComponent<UIRoot>();
       if( root != null ){
         m_root = root;

@@ -91,6 +91,8 @@ public class DebugMenuTests
 		Assert.Equal(new[] { "640x1136", "1080x1920", "デバッグメニューへ戻る" }, Rows(list));
 
 		Assert.Contains("Change Resolution:1080x1920", ConsoleLog.Of(() => Tap(list, "1080x1920")));
+		Assert.Equal(1080, Screen.width);
+		Assert.Equal(1920, Screen.height);
 	}
 
 	[Fact]

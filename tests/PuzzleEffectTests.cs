@@ -284,8 +284,7 @@ public class PuzzleEffectTests
 	{
 		Host.Reset();
 		Screen.height = 568;
-		GameObject root = new GameObject("UIRoot");
-		root.transform.parent = new GameObject("UI").transform;
+		GameObject root = new GameObject("UIRoot");	// the top-most object, as NGUI has it
 		root.AddComponent<UIRoot>().manualHeight = 1136;
 		GameObject list = new GameObject("List");
 		list.transform.parent = root.transform;
@@ -299,7 +298,7 @@ public class PuzzleEffectTests
 		button.SendMessage("OnDrag", new Vector2(3, 4));
 		button.SendMessage("OnPress", false);
 		button.SendMessage("OnClick");
-		Near(new Vector3(3, 4, 0), list.transform.localPosition);
+		Near(new Vector3(6, 8, 0), list.transform.localPosition);	// the drag in UI units
 		Assert.Equal(1, probe.clicks);
 		Assert.True(probe.flick.m_is_flicked_y);	// (3,4) is (6,8) in the UI: speed 10
 		Assert.Equal(1f, probe.flick.m_flicked_dir_y);

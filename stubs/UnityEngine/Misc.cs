@@ -13,6 +13,13 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 640;
 		public static int height { get; set; } = 1136;
+
+		/// <summary>Switches the screen to the size; nothing is drawn, so fullscreen changes nothing.</summary>
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+		}
 	}
 
 	public static class Time
