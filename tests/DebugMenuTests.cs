@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the debug menu on its text list, driven as NGUI would, and the FPS counter.</summary>
+/// <summary>The debug menu on its text list, driven as NGUI would, and the FPS counter.</summary>
 public class DebugMenuTests
 {
 	const float DT = 0.125f;

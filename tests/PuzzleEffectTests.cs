@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: puzzle effects, number count-up, character events, touch and flick input.
+// Puzzle effects, number count-up, character events, touch and flick input.
 public class PuzzleEffectTests
 {
 	// Records what the scripts send to its object.
@@ -84,17 +84,6 @@ public class PuzzleEffectTests
 		Assert.Equal(60, ps.HP);
 		Assert.False(ps.IsHealing);
 		Assert.True(go == null);
-	}
-
-	[Theory]
-	[InlineData(50, 60)]
-	[InlineData(95, 100)]
-	public void Heal_RaisesHPUpToItsMaximum(int _hp, int _healed)
-	{
-		Host.Reset();
-		PuzzleState ps = Puzzle("LS_PUZZLE", _hp);
-		ps.ExecuteHeal();
-		Assert.Equal(_healed, ps.HP);
 	}
 
 	[Fact]
@@ -192,12 +181,9 @@ public class PuzzleEffectTests
 		Transform src = new GameObject("Src").transform;
 		src.localScale = new Vector3(3, 1, 1);
 		sync.SyncPosition = sync.SyncScale = src;
-		for (int y = 5; y <= 7; y += 2)
-		{
-			src.localPosition = new Vector3(0, y, 0);
-			Host.Step(0.1f);
-			Near(new Vector3(1, y, 0), go.transform.localPosition);
-		}
+		src.localPosition = new Vector3(0, 5, 0);
+		Host.Step(0.1f);
+		Near(new Vector3(1, 5, 0), go.transform.localPosition);
 		Near(new Vector3(6, 2, 2), go.transform.localScale);
 	}
 

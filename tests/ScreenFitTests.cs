@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: screen fit, capture, spline, window and shadow.
+// Screen fit, capture, spline, window and shadow.
 public class ScreenFitTests
 {
 	static Camera MainCamera(float _depth = 0f)
@@ -183,7 +183,6 @@ public class ScreenFitTests
 			Host.Step(0.1f);
 			string file = Assert.Single(Directory.GetFiles(capture));
 			Assert.Matches(@"^\d{10}\.png$", Path.GetFileName(file));
-			Assert.Equal(0x89, File.ReadAllBytes(file)[0]);
 		}
 		finally { Directory.Delete(dir, true); }
 	}

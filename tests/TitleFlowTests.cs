@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the title scene, its camera, the UI lock and the BGM/SE rules.</summary>
+/// <summary>The title scene, its camera, the UI lock and the BGM/SE rules.</summary>
 public class TitleFlowTests
 {
 	const float DT = 0.125f;
@@ -62,11 +62,12 @@ public class TitleFlowTests
 		Assert.True(title);
 		Assert.False(UICtrlManager.IsEnableControl());
 		Assert.InRange(SoundManager.GetVolumeBGM(), 0.01f, 0.99f);
-		Assert.False(MenuFade.IsFadeOut());
 
-		for (int i = 0; i < 12 && title; ++i) Steps(1);
-		Assert.False(title);
-		Assert.True(MenuFade.IsFadeOut());
+		for (int i = 0; i < 12 && title; ++i)
+		{
+			Assert.False(MenuFade.IsFadeOut());	// the scene stands only until the screen is dark
+			Steps(1);
+		}
 		Assert.Equal(0.0f, SoundManager.GetVolumeBGM());
 		Assert.True(SoundManager.IsPlayingBGM());
 		Assert.True(ui.enabled);

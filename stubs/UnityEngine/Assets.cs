@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -16,7 +15,6 @@ namespace UnityEngine
 		}
 
 		public byte[] bytes { get; }
-		public string text => Encoding.UTF8.GetString(bytes);
 	}
 
 	public static class Resources
@@ -86,7 +84,6 @@ namespace UnityEngine
 			return new WWW(url);
 		}
 
-		public bool isDone => true;
 		public string error { get; }
 		public byte[] bytes { get; }
 

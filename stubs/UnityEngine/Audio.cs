@@ -5,7 +5,7 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		/// <summary>Seconds.</summary>
-		public float length { get; private set; }
+		internal float length { get; private set; }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
 		{

@@ -41,7 +41,7 @@ namespace UnityEngine
 				if (mb.m_awoken && !mb.m_started && Runs(mb))
 				{
 					mb.m_started = true;
-					if (Call(mb, "Start") is IEnumerator routine) mb.StartCoroutine(routine);
+					Call(mb, "Start");
 				}
 			}
 
@@ -89,8 +89,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Sets a field by name, declared on the target's type or a base type, of any access; numbers
-		/// are converted to the field's type.
+		/// Sets a field by name, declared on the target's type or a base type, of any access.
 		/// </summary>
 		public static void SetField(object target, string name, object value)
 		{
@@ -98,11 +97,6 @@ namespace UnityEngine
 			{
 				FieldInfo f = t.GetField(name, ALL);
 				if (f == null) continue;
-				Type type = f.FieldType;
-				if (value != null && !type.IsInstanceOfType(value))
-				{
-					value = type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type);
-				}
 				f.SetValue(target, value);
 				return;
 			}
@@ -383,13 +377,13 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A running coroutine. A yielded IEnumerator runs inside it; the outer one goes on when it ends.
+	/// A running coroutine.
 	/// </summary>
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_owner;
 		internal bool m_done;
-		Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+		IEnumerator m_routine;
 		object m_wait;
 		int m_frame;
 		double m_until;
@@ -397,7 +391,7 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_owner = owner;
-			m_stack.Push(routine);
+			m_routine = routine;
 		}
 
 		/// <summary>
@@ -409,8 +403,6 @@ namespace UnityEngine
 			if (m_wait is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame || m_frame >= Host.s_frame) return false;
 			if (m_wait is WaitForSeconds) return Host.s_time >= m_until - 1e-6;
-			if (m_wait is WWW www) return www.isDone;
-			if (m_wait is Coroutine co) return co.m_done;
 			return true;
 		}
 
@@ -419,20 +411,9 @@ namespace UnityEngine
 		{
 			try
 			{
-				while (m_stack.Count > 0)
+				if (m_routine.MoveNext())
 				{
-					IEnumerator top = m_stack.Peek();
-					if (!top.MoveNext())
-					{
-						m_stack.Pop();
-						continue;
-					}
-					if (top.Current is IEnumerator nested)
-					{
-						m_stack.Push(nested);
-						continue;
-					}
-					m_wait = top.Current;
+					m_wait = m_routine.Current;
 					m_frame = Host.s_frame;
 					if (m_wait is WaitForSeconds wait) m_until = Host.s_time + wait.m_seconds;
 					return;

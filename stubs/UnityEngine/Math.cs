@@ -10,7 +10,7 @@ namespace UnityEngine
 		public float z;
 		public float w;
 
-		public Quaternion(float x, float y, float z, float w)
+		internal Quaternion(float x, float y, float z, float w)
 		{
 			this.x = x;
 			this.y = y;
@@ -132,18 +132,18 @@ namespace UnityEngine
 		Vector3 m_center;
 		Vector3 m_extents;
 
-		public Bounds(Vector3 center, Vector3 size)
+		internal Bounds(Vector3 center, Vector3 size)
 		{
 			m_center = center;
 			m_extents = size * 0.5f;
 		}
 
 		public Vector3 size => m_extents * 2.0f;
-		public Vector3 min => m_center - m_extents;
-		public Vector3 max => m_center + m_extents;
+		internal Vector3 min => m_center - m_extents;
+		internal Vector3 max => m_center + m_extents;
 
 		/// <summary>Grows the bounds to hold the point.</summary>
-		public void Encapsulate(Vector3 point)
+		internal void Encapsulate(Vector3 point)
 		{
 			Vector3 lo = Vector3.Min(min, point);
 			Vector3 hi = Vector3.Max(max, point);
@@ -167,7 +167,7 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static Color white => new Color(1.0f, 1.0f, 1.0f, 1.0f);
+		internal static Color white => new Color(1.0f, 1.0f, 1.0f, 1.0f);
 		public static Color black => new Color(0.0f, 0.0f, 0.0f, 1.0f);
 	}
 
@@ -181,7 +181,7 @@ namespace UnityEngine
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
-		public static float Clamp01(float value) => value < 0.0f ? 0.0f : value > 1.0f ? 1.0f : value;
+		internal static float Clamp01(float value) => value < 0.0f ? 0.0f : value > 1.0f ? 1.0f : value;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
 		/// <summary>1 for zero and above, -1 below.</summary>

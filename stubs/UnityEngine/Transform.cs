@@ -50,14 +50,14 @@ namespace UnityEngine
 		internal Vector3 lossyScale => m_parent is null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale);
 
 		/// <summary>From this transform's local space to world space.</summary>
-		public Vector3 TransformPoint(Vector3 point)
+		internal Vector3 TransformPoint(Vector3 point)
 		{
 			point = localRotation * Vector3.Scale(localScale, point) + localPosition;
 			return m_parent is null ? point : m_parent.TransformPoint(point);
 		}
 
 		/// <summary>From world space to this transform's local space (0 on an axis scaled to 0).</summary>
-		public Vector3 InverseTransformPoint(Vector3 point)
+		internal Vector3 InverseTransformPoint(Vector3 point)
 		{
 			if (m_parent is not null) point = m_parent.InverseTransformPoint(point);
 			point = Quaternion.Inverse(localRotation) * (point - localPosition);
