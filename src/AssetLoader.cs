@@ -160,8 +160,12 @@ public class AssetLoader : MonoBehaviour {
 			return;
 		}
 
-		if ((search.is_error == false) && (search.www != null)) {
+		// A download still in progress has no bundle yet; its coroutine sees the reset slot and stops.
+		if ((search.is_done) && (search.is_error == false) && (search.www != null)) {
 			search.www.assetBundle.Unload(false);
+		}
+		if (search.www != null) {
+			search.www.Dispose();
 		}
 
 		search.Reset();
@@ -170,6 +174,7 @@ public class AssetLoader : MonoBehaviour {
 	}
 
 	IEnumerator LoaderWWW(LoaderInfo info) {
+		int handle = info.handle;
 		Debug.Log("[AssetLoad] request => " + info.path);
 		string resPath = Path.ChangeExtension(info.path, null);
 		// リソースフォルダ内探索
@@ -186,13 +191,21 @@ public class AssetLoader : MonoBehaviour {
 
 			info.www = new WWW(inside_path);
 			yield return info.www;
+			// Deleted while loading: the slot is reset or already serves another handle.
+			if (info.handle != handle) {
+				yield break;
+			}
 
 			if (string.IsNullOrEmpty(info.www.error) == false) {
 				// 外部ファイル
 				string outside_path = CreatePathAtAssetBundle(info.path+".unity3d");
 
+				info.www.Dispose();
 				info.www	= WWW.LoadFromCacheOrDownload(outside_path, 1);
 				yield return info.www;
+				if (info.handle != handle) {
+					yield break;
+				}
 			}
 
 			info.is_done = true;

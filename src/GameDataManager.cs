@@ -148,7 +148,15 @@ public class GameDataManager : MonoBehaviour
   		{
   			print("[GameData] build => " + info.m_file_path);
   			TextAsset text_asset = AssetLoader.GetAsset<TextAsset>(asset_handle);
-  			info.m_game_data.Build(text_asset);
+  			// A data file that fails to build is logged, and the queue goes on.
+  			try
+  			{
+  				info.m_game_data.Build(text_asset);
+  			}
+  			catch(System.Exception e)
+  			{
+  				Debug.LogError(e);
+  			}
   		}else{
   			print("[GameData] unknown asset => " + info.m_file_path);
   		}

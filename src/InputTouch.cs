@@ -331,9 +331,8 @@ public class InputTouch : MonoBehaviour
 	{
 		if( m_this == null ){ return Vector2.zero; }
 		Vector2 d = Vector2.zero;
-		// This uses the raw touch count rather than prevTouchCount, so it can read positions
-		// Update has not filled this frame.
-		if( touchCount >= 2 )
+		// Like the pinch, this uses the count the last Update saw, so both positions are filled.
+		if( m_this.prevTouchCount >= 2 )
 		{
 			// ２本の指で
 			Vector2 sp = m_this.touchPos[0] - m_this.prevTouchPos[0];

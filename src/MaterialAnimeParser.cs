@@ -277,6 +277,8 @@ public class MaterialAnimeParser : MonoBehaviour
 		MaterialAnime.AnimeData a = w.m_anime_data_list[w.m_anime_data_list.Count-1];
 		// The first argument is the frame and the rest are the values. For example, under COLOR,
 		// "SET 10 1 0.5 0" reads frame 10 with three values, so it needs four arguments.
+		if ( _args.Length < a.m_value_num + 1 )
+			return ScriptInterpreter.Result.Failure;
 		MaterialAnime.FrameData f = new MaterialAnime.FrameData();
 		f.m_frame = _args[0].FloatValue;
 		f.m_value = new float[a.m_value_num];

@@ -51,7 +51,11 @@ public class MenuCommonNumberCountAnime : MonoBehaviour
 	{
         var owner = _prm.owner;
         var anime_event_listener = _prm.listener;
-        if (!owner) yield break;
+        if (!owner)
+        {
+            m_is_playing = false;
+            yield break;
+        }
 
 		int now_num = owner.Number;
         // Starting one below the current number makes the first frame count as a change, so the

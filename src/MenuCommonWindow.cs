@@ -46,11 +46,13 @@ public class MenuCommonWindow : MonoBehaviour
 
     void Start ()
     {
-        var border = m_Window.border;
-        // The minimum size is the sum of opposite borders, e.g. borders 8,8,8,8 give 16 by 16.
-        m_min_scale = new Vector3(border.x + border.z,border.y + border.w,1.0f);
         if(m_Window)
+        {
+            var border = m_Window.border;
+            // The minimum size is the sum of opposite borders, e.g. borders 8,8,8,8 give 16 by 16.
+            m_min_scale = new Vector3(border.x + border.z,border.y + border.w,1.0f);
             m_pivot = m_Window.pivot;
+        }
         AutoResize();
     }
 

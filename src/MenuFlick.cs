@@ -133,7 +133,7 @@ public class MenuFlick : MonoBehaviour
       m_flicked_dir_x = 0.0f;
       m_flicked_dir_y = 0.0f;
 
-    }else{
+    }else if( _pressed == false && m_is_press == true ){
 
 
       // m_speed holds only the last drag delta, so this is the length of the final movement step,
@@ -231,8 +231,9 @@ public class MenuFlick : MonoBehaviour
 
     }
 
-    // Stored last, so drags arriving after release are ignored by OnDrag.
-    m_is_press = _pressed;
+    // Stored last, so drags arriving after release are ignored by OnDrag. A press while disabled is
+    // not taken, and neither are its drags and release.
+    m_is_press = _pressed && this.enabled;
   }//end Press()
 
 

@@ -19,7 +19,8 @@ public class SceneCapture : MonoBehaviour
 
         int width = Screen.width;
         int height = Screen.height;
-        // Sized to the screen at Awake. Capture reads the screen size again when it runs.
+        // Sized to the screen at Awake. Capture reads the screen size again when it runs and resizes
+        // the texture to it.
         m_texture = new Texture2D(width, height, TextureFormat.RGB24, true);
     }
 	
@@ -40,6 +41,10 @@ public class SceneCapture : MonoBehaviour
         yield return new WaitForEndOfFrame();
         int width = Screen.width;
         int height = Screen.height;
+        if (m_texture.width != width || m_texture.height != height)
+        {
+            m_texture.Resize(width, height);
+        }
 
         m_texture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         m_texture.Apply();

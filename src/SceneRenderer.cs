@@ -40,8 +40,21 @@ public class SceneRenderer : MonoBehaviour
         SetUIActive(false);
     }
 
+    void OnDestroy()
+    {
+        if (m_scene_texture)
+        {
+            Destroy(m_scene_texture);
+        }
+    }
+
     public void Reset()
     {
+        // Before Awake, as when the editor resets the component, there is no base scale to return to.
+        if (m_scene_texture == null)
+        {
+            return;
+        }
         SetScale(Vector2.one);
         SetUIActive(false);
     }

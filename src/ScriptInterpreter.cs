@@ -422,8 +422,9 @@ public class ScriptInterpreter
 				m_work_list.Add( text.ToString() );
 				pos = pos_quot_e+1;
 			}
-			// With no quote left, the rest of the line is split on the spacers and the loop ends.
-			if( pos_quot < 0 )
+			// With no quote pair left, the rest of the line is split on the spacers and the loop
+			// ends; a last unpaired quote stays in its argument.
+			if( pos_quot < 0 || pos_quot_e < 0 )
 			{
 				string text = work.Substring( pos );
 				string[] strs = text.Split( m_spacer , StringSplitOptions.RemoveEmptyEntries );
@@ -497,8 +498,8 @@ public class ScriptInterpreter
 			uint uint_ret = 0;
 			if( float.TryParse( value , out flt_ret ) )
 			{
-				// A value that parses as a float is a float only if it contains a '.'. "1.0"
-				// becomes a float and "3" becomes an int.
+				// A value that parses as a float is a float if it contains a '.' or reads as no
+				// int, as "1e5" does. "1.0" becomes a float and "3" becomes an int.
 				if( _args[i].IndexOf( '.' ) >= 0 )
 				{
 					ret_script_args[i] = new ScriptArg( flt_ret );
@@ -508,9 +509,13 @@ public class ScriptInterpreter
 					// Values above int.MaxValue wrap, so "4294967295" becomes -1.
 					ret_script_args[i] = new ScriptArg( (int)uint_ret );
 				}
+				else if( int.TryParse( value , out int_ret ) )
+				{
+					ret_script_args[i] = new ScriptArg( int_ret );
+				}
 				else
 				{
-					ret_script_args[i] = new ScriptArg( int.Parse( value ) );
+					ret_script_args[i] = new ScriptArg( flt_ret );
 				}
 			}
 			else if( uint.TryParse( value , out uint_ret ) )

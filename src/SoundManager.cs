@@ -17,6 +17,7 @@ public class SoundManager : MonoBehaviour
 	private static float			m_bgmFadeBaseVolume;
 	private static float			m_bgmVolume = 1.0f;
 	private static float			m_bgmMasterVolume = 1.0f;
+	private static float			m_bgmLoopDelay;
 	private static SoundManager	m_this;
 
 	/**
@@ -88,7 +89,8 @@ public class SoundManager : MonoBehaviour
 	 */
 	private void Update()
 	{
-		if ( m_bgm == null )
+		// Only the owning instance runs the shared state, so fades advance once a frame.
+		if ( m_this != this || m_bgm == null )
 		{
 			return;
 		}
@@ -247,6 +249,7 @@ public class SoundManager : MonoBehaviour
 				m_bgm_loop.volume = m_bgmMasterVolume;
 				// The loop clip starts _delay_loop seconds from now, independently of the intro.
 				m_bgm_loop.PlayDelayed( _delay_loop );
+				m_bgmLoopDelay = _delay_loop;
 			}
 
 			// 予約を削除しておく.
@@ -295,9 +298,11 @@ public class SoundManager : MonoBehaviour
 		{
 			m_bgm.Play();
 		}
-		if ( m_bgm_loop )
+		// While the intro plays, the loop source waits out what is left of its delay; once it has
+		// become the main source it is already playing again.
+		if ( m_bgm_loop && m_bgm_loop != m_bgm )
 		{
-			m_bgm_loop.Play();
+			m_bgm_loop.PlayDelayed( Mathf.Max( m_bgmLoopDelay - m_bgm.time, 0.0f ) );
 		}
 	}
 
@@ -335,8 +340,12 @@ public class SoundManager : MonoBehaviour
 	{
 		FadeBGM( _time, 0.0f );
 		// Must follow FadeBGM, which clears the flag. With _time <= 0 no fade runs, so the music
-		// is muted but not stopped.
-		m_bgmStopFadeEnd = _withStop;
+		// stops here.
+		m_bgmStopFadeEnd = _withStop && _time > 0.0f;
+		if ( _withStop && _time <= 0.0f )
+		{
+			StopBGM();
+		}
 	}
 
 	/**

@@ -89,8 +89,15 @@ public class GameDataTests : IDisposable
 		Host.Step(FRAME);
 		Assert.Equal("res", Text(AssetLoader.Load("a.txt")));
 
+		// Deleted while loading: its slot serves the next request, which the old load leaves alone.
+		int hdl = AssetLoader.LoadRequest("x.txt");
+		AssetLoader.Delete(hdl);
+		int next = AssetLoader.LoadRequest("a.txt");
+		Assert.DoesNotContain("Error", ConsoleLog.Of(() => Host.Step(FRAME)));
+		Assert.Equal("res", Text(next));
+
 		Application.dataPath = Zip(m_dir + "/game.apk", ("assets/b.txt.unity3d", Encoding.UTF8.GetBytes("zip")));
-		int hdl = AssetLoader.LoadRequest("b.txt");
+		hdl = AssetLoader.LoadRequest("b.txt");
 		Assert.False(AssetLoader.IsDone(hdl));
 		Host.Step(FRAME);
 		Assert.True(AssetLoader.IsDone(hdl));
@@ -131,13 +138,15 @@ public class GameDataTests : IDisposable
 		Assert.Equal(("", "mat_face", MaterialAnime.AnimeType.Alpha), (face.m_object_name, face.m_material_name, face.m_anime_data_list[0].m_type));
 
 		Assert.False(MaterialAnimeParser.Parse("MOTION walk\nANIME mat\nDATA GLOW\nEANIME", anime));
+		Assert.False(MaterialAnimeParser.Parse("MOTION walk\nANIME mat\nDATA COLOR\nSET 0 1\nEDATA\nEANIME", anime));
 		Assert.Equal("run", anime.MotionName);
 		Assert.Same(body, anime.ObjectList[0]);
 	}
 
 	[Theory]
 	[InlineData("T \"a b\", 100;1.0 x // note", true, "a b|100|1|x")]
-	[InlineData("T \"http://h\" 4294967295 -2 2.5 \"\"", true, "http://h|-1|-2|2.5|")]
+	[InlineData("T \"http://h\" 4294967295 -2 2.5 \"\" 1e5", true, "http://h|-1|-2|2.5||100000")]
+	[InlineData("T \"a b\" \"c d", true, "a b|\"c|d")]
 	[InlineData("\r\nU 1\r\nT 2\n", true, "2")]
 	[InlineData("T 1\nF\nT 2", false, "1")]
 	public void TextScript_QuotesCommentsArgumentKinds_UnknownTagSkipped_FailingTagStops(string _script, bool _ok, string _seen)

@@ -288,6 +288,13 @@ public class PuzzleEffectTests
 		Assert.Equal(1, probe.clicks);
 		Assert.True(probe.flick.m_is_flicked_y);	// (3,4) is (6,8) in the UI: speed 10
 		Assert.Equal(1f, probe.flick.m_flicked_dir_y);
+
+		// A press while the flick is off is not taken: no flick from the last drag's speed.
+		probe.flick = null;
+		list.GetComponent<MenuFlick>().enabled = false;
+		button.SendMessage("OnPress", true);
+		button.SendMessage("OnPress", false);
+		Assert.Null(probe.flick);
 	}
 
 	[Theory]

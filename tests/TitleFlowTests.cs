@@ -140,11 +140,17 @@ public class TitleFlowTests
 		GameObject root = Root();
 		AudioClip loop = Clip("loop", 10);
 		SoundManager.PlayBGM(Clip("intro", 2), false, false, loop, 2.0f);
-		Steps(20); // 2.5 s
+		Steps(4);
+		SoundManager.PauseBGM();
+		SoundManager.ResumeBGM(); // at 0.5 s: the loop clip still waits for the intro's end
+		Steps(16); // 2.5 s
 		Assert.True(SoundManager.IsPlayingBGM());
 		AudioSource[] sources = root.GetComponentsInChildren<AudioSource>();
 		Assert.Equal("BGM_LOOP", Assert.Single(sources).name);
 		Assert.Same(loop, sources[0].clip);
+		Assert.InRange(SoundManager.GetTimeBGM(), 0.25f, 0.75f);
+		SoundManager.PauseBGM();
+		SoundManager.ResumeBGM(); // the loop clip goes on
 		Assert.InRange(SoundManager.GetTimeBGM(), 0.25f, 0.75f);
 	}
 

@@ -43,7 +43,7 @@ namespace UnityEngine
 	/// Fetches a URL when made, and is done at once: file://, jar:file://&lt;zip&gt;!/&lt;entry&gt; (an entry of a
 	/// zip archive) or http(s). On failure error holds a message and bytes is null.
 	/// </summary>
-	public sealed class WWW
+	public sealed class WWW : IDisposable
 	{
 		static HttpClient s_http = new HttpClient();
 		AssetBundle m_assetBundle;
@@ -85,7 +85,13 @@ namespace UnityEngine
 		}
 
 		public string error { get; }
-		public byte[] bytes { get; }
+		public byte[] bytes { get; private set; }
+
+		/// <summary>Frees the downloaded bytes.</summary>
+		public void Dispose()
+		{
+			bytes = null;
+		}
 
 		/// <summary>A bundle whose mainAsset is a TextAsset of the bytes; null on error.</summary>
 		public AssetBundle assetBundle

@@ -28,7 +28,10 @@ namespace UnityEngine
 		/// <summary>True from Play or PlayDelayed (the delay included) until Stop, Pause or the clip's end.</summary>
 		public bool isPlaying => m_playing;
 
-		/// <summary>Plays from the current time: from the start after Stop, on from where Pause left it.</summary>
+		/// <summary>
+		/// Plays from the current time: from the start after Stop, on from where Pause left it. A playing
+		/// source starts again from the start.
+		/// </summary>
 		public void Play()
 		{
 			PlayDelayed(0.0f);
@@ -37,6 +40,7 @@ namespace UnityEngine
 		public void PlayDelayed(float delay)
 		{
 			if (clip == null) return;
+			if (m_playing) time = 0.0f;
 			m_playing = true;
 			m_delay = delay;
 		}

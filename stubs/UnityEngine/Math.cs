@@ -180,6 +180,7 @@ namespace UnityEngine
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
+		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		internal static float Clamp01(float value) => value < 0.0f ? 0.0f : value > 1.0f ? 1.0f : value;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);

@@ -21,6 +21,13 @@ namespace UnityEngine
 			this.height = height;
 		}
 
+		public bool Resize(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+			return true;
+		}
+
 		/// <summary>Copies screen pixels into the texture (blank in the stand-in).</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
