@@ -3,12 +3,12 @@ using UnityEngine;
 /// <summary>
 /// 
 /// カメラで見たモノを取得.
-/// <ping>
+/// <remarks>
 /// プラットフォームによっては、フレームの変わり目としなくても取得できる
 /// RenderTextureしか使えない
 /// ポストエフェクトを考慮してOnRenderImage使用
 /// トランスペアレンシー系のエフェクトが反映されない
-/// </ping>
+/// </remarks>
 /// 
 /// </summary>
 public class CameraCapture : MonoBehaviour 
@@ -47,7 +47,7 @@ public class CameraCapture : MonoBehaviour
     /// <summary>
     /// 撮影したかどうかを返す
     /// 
-    ///  0以上:撮影完了時に
+    ///  1以上:撮影完了時に
     /// 
     /// </summary>
     public bool IsCaptured

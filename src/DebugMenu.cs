@@ -6,7 +6,7 @@ public class DebugMenu : MonoBehaviour
 {
     /// <summary>
     /// One entry of the inspector list that the resolution page turns into a row. The row label is
-    /// "x" + "x" + "y".
+    /// x + "x" + y, e.g. "1280x720".
     /// </summary>
     [Serializable]
     public class Resolution
@@ -188,15 +188,15 @@ public class DebugMenu : MonoBehaviour
         // The index comes from the list control and is assumed to be within the current array.
         DebugItem dbg_item = dmCurrentList[index];
 
-        return dbg_item.draw_contents(_ui, go, dmCurrentList[index]);
+        return dbg_item.draw_contents(_ui, go, dbg_item);
     }
 
     /// <summary>
     /// リストのダウン、アップハンドラ
     /// </summary>
     /// <param name="_ui"></param>
-    /// <param name="go"></param>
-    /// <param name="index"></param>
+    /// <param name="_prm"></param>
+    /// <param name="_go"></param>
     private void OnTouchEvent(L5UITextList _ui, L5UITextList.OperateParam _prm, GameObject _go)
     {
         // ContentsData is filled in by the Draw* methods. A row can only be touched after it has
@@ -624,7 +624,7 @@ public class DebugMenu : MonoBehaviour
                 SetParam = (x) => { DebugParam.PuzzleEndless = x; }
             };
 
-        ContentsTextCheckParam<bool> param_bt =
+        ContentsTextCheckParam<bool> param_bonus_time =
             new ContentsTextCheckParam<bool>()
             {
                 GetParam = () => { return DebugParam.PuzzleForceBonusTime; },
@@ -675,7 +675,7 @@ public class DebugMenu : MonoBehaviour
             new DebugItem("!0", "【⇒ パズル】", DrawContentsText, null, null ),
             new DebugItem((++ctr).ToString(), "エディットモード", DrawContentsTextCheck, TouchContentsTextCheck, param_edit ),
             new DebugItem((++ctr).ToString(), "エンドレスモード", DrawContentsTextCheck, TouchContentsTextCheck, param_endless ),
-            new DebugItem((++ctr).ToString(), "強制ボーナスタイム", DrawContentsTextCheck, TouchContentsTextCheck, param_bt ),
+            new DebugItem((++ctr).ToString(), "強制ボーナスタイム", DrawContentsTextCheck, TouchContentsTextCheck, param_bonus_time ),
             new DebugItem((++ctr).ToString(), "強制シャッフル", DrawContentsTextCheck, TouchContentsTextCheck, param_shuffle ),
             new DebugItem((++ctr).ToString(), "経過時間オフセット", DrawContentsTextNum, TouchContentsTextNum, param_TimeProgressOfs ),
             new DebugItem((++ctr).ToString(), "体力減少速度倍率(％)", DrawContentsTextNum, TouchContentsTextNum, param_HpDecrementRate ),

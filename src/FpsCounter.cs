@@ -8,7 +8,7 @@ public class FpsCounter : MonoBehaviour
 
 	private bool m_Initialized=false;	// 初期化したかどうか
 
-	private UILabel m_LoadingLabel;
+	private UILabel m_FpsLabel;
 
 	private float oldTime;
 	private int frame;
@@ -33,7 +33,7 @@ public class FpsCounter : MonoBehaviour
 			s_Instance		= this;
 			m_Initialized	= true;
 			
-			m_LoadingLabel	= GetComponentInChildren<UILabel>();
+			m_FpsLabel	= GetComponentInChildren<UILabel>();
 
 			// パネルがあったら不透明にしとく
 			UIPanel panel = gameObject.GetComponent<UIPanel>();
@@ -79,7 +79,7 @@ public class FpsCounter : MonoBehaviour
 		}
 		// Bytes to megabytes, e.g. 52428800 becomes 50.00.
 		mem	/= (1024.0f*1024.0f);
-		m_LoadingLabel.text		= "FPS:" + frameRate.ToString("00.00") + 
+		m_FpsLabel.text		= "FPS:" + frameRate.ToString("00.00") + 
 								  "  MEM:" + mem.ToString("00.00") + "/" + SystemInfo.systemMemorySize + "MB";
 	}
 }
