@@ -26,9 +26,9 @@ public class GDSBase
 	  /// <summary>
 	  /// Returns the default value, null for classes, when the key is absent.
 	  /// </summary>
-	  public TValue						Search(int _name) { return !m_table.ContainsKey(_name) ? default(TValue) : (TValue)m_table[_name]; }
+	  public TValue						Search(int _key) { return !m_table.ContainsKey(_key) ? default(TValue) : (TValue)m_table[_key]; }
 	  public bool						IsRegist(string _name) { return IsRegist(_name.GetHashCode()); }
-	  public bool						IsRegist(int _name) { return m_table.ContainsKey(_name); }
+	  public bool						IsRegist(int _key) { return m_table.ContainsKey(_key); }
 
 	  public void						Clear()
 	  {
@@ -41,9 +41,9 @@ public class GDSBase
 	  /// Throws on a duplicate key; the value is not visible through Array or the indexer until
 	  /// Setup runs.
 	  /// </summary>
-	  public void						Add(int _name, TValue _value)
+	  public void						Add(int _key, TValue _value)
 	  {
-		m_table.Add(_name, _value);
+		m_table.Add(_key, _value);
 		m_temp_list.Add(_value);
 	  }
 	

@@ -60,8 +60,8 @@ public class GDSLyric : GDSBase
 	}
 
 	GDSLyric game_data = (GDSLyric)_param;
-	float time = (float)_args[0].FloatValue;
-	int spr_id = (int)_args[1].IntValue;
+	float time = _args[0].FloatValue;
+	int spr_id = _args[1].IntValue;
 
 	LyricInfo lyric_info = new LyricInfo();
 
@@ -97,10 +97,10 @@ public class GDSLyric : GDSBase
 
 	GDSLyric game_data = (GDSLyric)_param;
 
-	float time_p = (float)_args[0].FloatValue;
-	float time_k = (float)_args[1].FloatValue;
-	int no		 = (int)_args[2].IntValue;
-	bool actv	 = (bool)_args[3].BoolValue;
+	float time_p = _args[0].FloatValue;
+	float time_k = _args[1].FloatValue;
+	int no		 = _args[2].IntValue;
+	bool actv	 = _args[3].BoolValue;
 
 	SongNoInfo song_no_info = new SongNoInfo();
 

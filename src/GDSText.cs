@@ -200,18 +200,18 @@ public class GDSText : GDSBase
 	info.m_sort			= _args[13].IntValue;
 	
 	// Rows that share an ID are grouped under one NounInfo; a repeated sub ID throws.
-	NounInfo ti = game_data.m_noun_info_table.Search(id_hash);
-	if(ti != null)
+	NounInfo noun_info = game_data.m_noun_info_table.Search(id_hash);
+	if(noun_info != null)
 	{
-	  ti.m_noun_table.Add(sub_id, info);
+	  noun_info.m_noun_table.Add(sub_id, info);
 	}
 	else
 	{
-	  ti = new NounInfo();
-	  ti.m_id						= id;
-	  ti.m_id_hash					= id_hash;
-	  ti.m_noun_table.Add(sub_id, info);
-	  game_data.m_noun_info_table.Add(id_hash, ti);
+	  noun_info = new NounInfo();
+	  noun_info.m_id						= id;
+	  noun_info.m_id_hash					= id_hash;
+	  noun_info.m_noun_table.Add(sub_id, info);
+	  game_data.m_noun_info_table.Add(id_hash, noun_info);
 	}
 	return ScriptInterpreter.Result.Success;
   }

@@ -92,16 +92,15 @@ public class GameDataManager : MonoBehaviour
 		GDSBase game_data = GetGameData<GDSBase>(_data_type);
 		if(game_data == null){ return; }
 
-		string path = _file_path;
 		// The handle is released after building, whether or not the load failed.
-		int asset_handle = AssetLoader.Load(path);
+		int asset_handle = AssetLoader.Load(_file_path);
 		if(!AssetLoader.IsError(asset_handle))
 		{
-			print("[GameData] build => " + path);
+			print("[GameData] build => " + _file_path);
 			TextAsset text_asset	= AssetLoader.GetAsset<TextAsset>(asset_handle);
 			game_data.Build(text_asset);
 		}else{
-			print("[GameData] unknown asset => " + path);
+			print("[GameData] unknown asset => " + _file_path);
 		}
 		AssetLoader.Delete(asset_handle);
 	}
@@ -173,7 +172,7 @@ public class GameDataManager : MonoBehaviour
   /// </summary>
   public static bool IsLoadingGameData { get { return sm_inctance.m_is_loading; } }
 
-  /// ドキュメントのシングルトンインスタンス
+  /// ゲームデータ管理のシングルトンインスタンス
   private static GameDataManager sm_inctance = null;
 
   private bool m_is_loading = false;

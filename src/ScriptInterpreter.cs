@@ -103,11 +103,10 @@ public class ScriptInterpreter
 			public int GetTypeId( int _idx )
 			{
 				if( m_type_id == null ){ return -1; }
-				int num = _idx / 4;
-				int idx = _idx % 4;
-				if( num >= m_type_id.Length ){ return -1; }
-				int id = ( m_type_id[num] >> ( idx * 2 ) ) & 0x03;
-				return id;
+				int byte_idx = _idx / 4;
+				int slot = _idx % 4;
+				if( byte_idx >= m_type_id.Length ){ return -1; }
+				return ( m_type_id[byte_idx] >> ( slot * 2 ) ) & 0x03;
 			}
 		}
 
@@ -182,13 +181,13 @@ public class ScriptInterpreter
 		{
 			TagParamBinRecode	recode = new TagParamBinRecode();
 			recode.m_header.m_tag_id = BitConverterEx.ToUInt32( _bytes , idx , BitConverterEx.Endian.LITTLE ); idx += 4;
-			recode.m_header.m_param_count = (byte)_bytes[idx]; idx += 1;
+			recode.m_header.m_param_count = _bytes[idx]; idx += 1;
 			// One type byte holds four parameters, so 5 parameters need 2 bytes.
 			int type_bytes = recode.m_header.m_param_count != 0 ? (int)Math.Ceiling( recode.m_header.m_param_count / 4.0 ) : 0;
 			recode.m_param_types.m_type_id = new byte[type_bytes];
 			Array.Copy( _bytes , idx , recode.m_param_types.m_type_id , 0 , type_bytes ); idx += type_bytes;
 			// Parameter values start on the next 4-byte boundary after the type bytes.
-			idx = CalcAlign( idx , 2 ); // Align 16 bit.
+			idx = CalcAlign( idx , 2 ); // Align 4 bytes.
 			recode.m_param_values = new TagParamBinRecode.ParamValue[recode.m_header.m_param_count];
 			for( int j=0 ; j<recode.m_header.m_param_count ; ++j )
 			{
@@ -196,10 +195,10 @@ public class ScriptInterpreter
 				// type id alone decides how the bits are read.
 				recode.m_param_values[j].m_uint_val = BitConverterEx.ToUInt32( _bytes , idx , BitConverterEx.Endian.LITTLE ); idx += 4;
 			}
-			idx = CalcAlign( idx , 2 ); // Align 16 bit.
+			idx = CalcAlign( idx , 2 ); // Align 4 bytes.
 			recodes[i] = recode;
 		}
-		idx = CalcAlign( idx , 4 ); // Align 32 bit.
+		idx = CalcAlign( idx , 4 ); // Align 16 bytes.
 
 		//------------------------------
 		// Parse text.
@@ -208,7 +207,7 @@ public class ScriptInterpreter
 		text.m_char = new byte[header.m_text_data_total_size];
 		// String parameters are byte offsets into this block.
 		Array.Copy( _bytes , idx , text.m_char , 0 , text.m_char.Length ); idx += header.m_text_data_total_size;
-		idx = CalcAlign( idx , 4 ); // Align 32 bit.
+		idx = CalcAlign( idx , 4 ); // Align 16 bytes.
 
 		_header   = header;
 		_recodes  = recodes;
@@ -237,7 +236,7 @@ public class ScriptInterpreter
 			debug.m_node[i].m_tag_id_crc = BitConverterEx.ToUInt32( _bytes , idx , BitConverterEx.Endian.LITTLE ); idx += 4;
 			debug.m_node[i].m_text_offset = BitConverterEx.ToInt32( _bytes , idx , BitConverterEx.Endian.LITTLE ); idx += 4;
 		}
-		idx = CalcAlign( idx , 4 ); // Align 32 bit.
+		idx = CalcAlign( idx , 4 ); // Align 16 bytes.
 
 		//------------------------------
 		// Parse text.
@@ -419,7 +418,7 @@ public class ScriptInterpreter
 			if( pos_quot >= 0 && pos_quot_e >= 0 )
 			{
 				string text = work.Substring( pos_quot+1 , ( pos_quot_e ) - pos_quot - 1 );
-				m_work_list.Add( text.ToString() );
+				m_work_list.Add( text );
 				pos = pos_quot_e+1;
 			}
 			// With no quote pair left, the rest of the line is split on the spacers and the loop
@@ -461,7 +460,7 @@ public class ScriptInterpreter
 		{
 			i = work.IndexOf( "//" , i );
 			if( i < 0 ){ break; }
-			bool flag = true;
+			bool outside_quotes = true;
 			for( int j=0 ; j<quot_list.Count ; j+=2 )
 			{
 				int beg = quot_list[j];
@@ -471,19 +470,17 @@ public class ScriptInterpreter
 				// the rest of the line.
 				if( i >= beg && i < end )
 				{
-					flag = false;
+					outside_quotes = false;
 					break;
 				}
 			}
-			if( flag )
+			if( outside_quotes )
 			{
 				work = work.Remove( i );
 			}
 		}
 
-		string ret = work;
-
-		return ret;
+		return work;
 	}
 
 	// Convert string to arguments.
