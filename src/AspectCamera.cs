@@ -181,7 +181,7 @@ public class AspectCamera : MonoBehaviour
         {
             float screenH = 2.0f;
 
-            // Projding計算.
+            // 射影行列計算.
             float aspect = m_aspect * 2.0f;
             // The horizontal half-extent is half the viewport width, shifted by the camera rect x.
             // The debug Width and Width2 values widen the left and right edges independently.
@@ -212,8 +212,8 @@ public class AspectCamera : MonoBehaviour
             // Frustum height at the near plane, scaled by twice the viewport height. For fov 60,
             // near 0.3 and height 1: 0.3 x 0.577 x 2 ≈ 0.346.
             float scaleH = 2.0f * m_rect.height;
-            float height = Mathf.Abs(nearz * Mathf.Tan(Mathf.Deg2Rad * fov / 2)) * scaleH;
-            float width = (aspect) * height;
+            float frustumH = Mathf.Abs(nearz * Mathf.Tan(Mathf.Deg2Rad * fov / 2)) * scaleH;
+            float frustumW = (aspect) * frustumH;
 
             //取り出すクライアントの領域の広さ、取り出している部分領域の比率0（0％）から1（100％）を指定
             float left = (-1.0f + 0.5f / m_rect.width);
@@ -221,7 +221,7 @@ public class AspectCamera : MonoBehaviour
             float bottom = (-1.0f + 0.5f / m_rect.height);
             float top = 1.0f + bottom;
 
-            CalcProjMatrixOffCenter(out projmat, left * width, right * width, bottom * height, top * height, nearz, farz);
+            CalcProjMatrixOffCenter(out projmat, left * frustumW, right * frustumW, bottom * frustumH, top * frustumH, nearz, farz);
 
         }
 
@@ -323,8 +323,7 @@ public class AspectCamera : MonoBehaviour
             float renderTargetAspect = (float)camera.targetTexture.height / (float)camera.targetTexture.width;
 
             float mulval = (1.0f / srcAspect) / renderTargetAspect;
-            float RectTmpHeight = rect.height * mulval;
-            rect.height = RectTmpHeight;
+            rect.height *= mulval;
 
             rect.y = (1.0f - mulval) / 2.0f;
             rect.x = 0.0f;
@@ -388,8 +387,8 @@ public class AspectCamera : MonoBehaviour
 
         if (m_useRenderTexture && m_sceneObject)
         {
-            // Temporarily uses the full rect so the result is in texture pixels, then scales it to
-            // screen pixels. The original rect is restored afterwards.
+            // Temporarily applies the viewport rect so the result is in texture pixels, then scales
+            // it to screen pixels. The original rect is restored afterwards.
             Rect rect = camera.rect;
             SetAspectRect(new Rect(0.0f, 0.0f, 1.0f, 1.0f));
             ret = camera.WorldToScreenPoint(_pos);

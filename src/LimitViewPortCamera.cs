@@ -37,21 +37,21 @@ public class LimitViewPortCamera : MonoBehaviour {
 		}
 		
 		// 想定の縦横比を求める.
-		float manualAspectRitoMin = (float)manualHeightMax / (float)manualWidth;
+		float manualAspectRatioMax = (float)manualHeightMax / (float)manualWidth;
 		
 		// 実際の縦横比を求める.
 		int actualWidth = Screen.width;
 		int actualHeight = Screen.height;
 		// Screens shorter than the design ratio keep the full viewport.
-		float actualAspectRito = (float)actualHeight / (float)actualWidth;
+		float actualAspectRatio = (float)actualHeight / (float)actualWidth;
 		
 		// 実数が想定値より上回る場合はレンダリングする範囲を狭める.
-		if(actualAspectRito > manualAspectRitoMin)
+		if(actualAspectRatio > manualAspectRatioMax)
 		{
 			// カメラの縦部分の表示率を求める.
-			float sumViewPoi = manualAspectRitoMin / actualAspectRito;
+			float viewHeightRate = manualAspectRatioMax / actualAspectRatio;
 			// カメラに反映させるビューポートを求める.
-			camera.rect = new Rect(0.0f, ((1.0f - sumViewPoi) / 2.0f), 1.0f, sumViewPoi);
+			camera.rect = new Rect(0.0f, ((1.0f - viewHeightRate) / 2.0f), 1.0f, viewHeightRate);
 		}
 	}
 }

@@ -26,8 +26,8 @@ public class MenuCheckImg : MonoBehaviour
 			// about 752 wide.
 			if (nowWidthRatio > WIDTH_RATIO_IPHONE5)
 			{
-				float posX = Screen.height * WIDTH_RATIO_IPHONE5;
-				rect = new Rect(-posX * 0.5f, rect.y, posX, rect.height);
+				float fitWidth = Screen.height * WIDTH_RATIO_IPHONE5;
+				rect = new Rect(-fitWidth * 0.5f, rect.y, fitWidth, rect.height);
 			}
 		}
 

@@ -13,7 +13,7 @@ public class SceneRenderer : MonoBehaviour
     /// </summary>
     public UIRoot m_UIRoot = null;
     private RenderTexture m_scene_texture = null;
-    private Vector2 m_size;
+    private Vector2 m_defaultScale;
 
     void Awake()
     {
@@ -34,7 +34,7 @@ public class SceneRenderer : MonoBehaviour
             uiTexture.mainTexture = m_scene_texture;
         }
         // The inspector scale is the base; SetScale multiplies it, and Reset returns to it.
-        m_size = transform.localScale;
+        m_defaultScale = transform.localScale;
 
         // Hidden until AspectCamera binds the texture and shows it.
         SetUIActive(false);
@@ -73,13 +73,13 @@ public class SceneRenderer : MonoBehaviour
     public void SetScale(Vector2 _scale)
     {
         Vector2 scale = _scale;
-        scale.x *= m_size.x;
-        scale.y *= m_size.y;
+        scale.x *= m_defaultScale.x;
+        scale.y *= m_defaultScale.y;
         transform.localScale = scale;
     }
 
     public Vector2 GetDefaultScale()
     {
-        return m_size;
+        return m_defaultScale;
     }
 }

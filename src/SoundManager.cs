@@ -109,8 +109,7 @@ public class SoundManager : MonoBehaviour
 			float	rate = m_bgmFadeNowTime / m_bgmFadeTime;
 
 			// ボリュームを変更する.
-			float	vol = ( m_bgmFadeNextVolume - m_bgmFadeBaseVolume ) * rate + m_bgmFadeBaseVolume;
-			m_bgmVolume = vol;
+			m_bgmVolume = ( m_bgmFadeNextVolume - m_bgmFadeBaseVolume ) * rate + m_bgmFadeBaseVolume;
 			// Applied volume is logical times master, e.g. 0.5 * 0.8 = 0.4.
 			m_bgm.volume = m_bgmVolume * m_bgmMasterVolume;
 

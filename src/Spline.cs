@@ -34,7 +34,7 @@ public class Spline
 		float alpha = rate05 * rate2;
 		return _Point0 * ( - alpha + rate2 - rate05 ) + _Point1 * ( rate15 - 2.5f * rate2 + 1.0f ) + _Point2 * ( - rate15 + 2.0f * rate2 + rate05 ) + _Point3 * ( alpha - rate05 * rate1 );
 	}
-	// Get interpulated point. 
+	// Get interpolated point. 
 	private static Vector3 CalcInterpolatedPoint( Vector3[] _points , float _rat )
 	{
 		int pnt_idx = _points.Length - 1;
@@ -80,7 +80,7 @@ public class Spline
 		float alpha = rate05 * rate2;
 		return _Point0 * ( - alpha + rate2 - rate05 ) + _Point1 * ( rate15 - 2.5f * rate2 + 1.0f ) + _Point2 * ( - rate15 + 2.0f * rate2 + rate05 ) + _Point3 * ( alpha - rate05 * rate1 );
 	}
-	// Get interpulated point. 
+	// Get interpolated point. 
 	private static Vector2 CalcInterpolatedPoint( Vector2[] _points , float _rat )
 	{
 		int pnt_idx = _points.Length - 1;

@@ -48,7 +48,7 @@ public class SyncTransform : MonoBehaviour
 		set { m_SyncRotation = value; }
 	}
 	
-	// 初回更新時にキャッシュする
+	// 起動時（Awake）にキャッシュする
 	void Awake()
 	{
 		m_base_pos = transform.localPosition;

@@ -63,8 +63,8 @@ public class TitleCamera : MonoBehaviour {
 			m_now_time -= m_Time;
 		}
 
-		float temp_m_now_time_rate = m_now_time / m_Time;
-		float p = (Mathf.Sin(temp_m_now_time_rate * Mathf.PI * 2.0f) + 1.0f) * 0.5f;
+		float time_rate = m_now_time / m_Time;
+		float p = (Mathf.Sin(time_rate * Mathf.PI * 2.0f) + 1.0f) * 0.5f;
 
 		// Absolute angle within ±m_FrontAngle/2, e.g. -30 to 30 degrees for 60.
 		transform.localRotation = Quaternion.Euler(0, p * m_FrontAngle - m_FrontAngle * 0.5f, 0);
