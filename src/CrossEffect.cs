@@ -28,8 +28,8 @@ public class CrossEffect : MonoBehaviour {
 
 		// parent.
 		this.transform.parent	=	_parent.transform;
-		// Local z is fixed at -3; BonusEffect uses -4 and HealEffect -5, keeping a fixed depth
-		// order among the three.
+		// Local z is fixed at -3; BonusEffect uses -4. HealEffect starts at -5 and moves at its
+		// base z, 0, once it runs.
 		this.transform.localPosition = new Vector3( m_base_pos.x, m_base_pos.y, -3.0f );
 	}
 	

@@ -31,15 +31,15 @@ public class HealEffect : MonoBehaviour {
 	public void Setup ( Vector2 _pos, GameObject _parent ) {
 
 		// set game state.
-		GameObject _obj = GameObject.Find("LS_PUZZLE");
+		GameObject puzzle = GameObject.Find("LS_PUZZLE");
 
 		// LS_PUZZLE.
-		if( _obj == null ) {
-			_obj = GameObject.Find( "LS_PUZZLE(Clone)" );
+		if( puzzle == null ) {
+			puzzle = GameObject.Find( "LS_PUZZLE(Clone)" );
 		}
 
 		// Throws if neither LS_PUZZLE nor its clone exists in the scene.
-		m_puzzle_state = _obj.GetComponent< PuzzleState >();
+		m_puzzle_state = puzzle.GetComponent< PuzzleState >();
 
 		// set (current & first) position.
 		m_base_pos	=	( Vector3 )_pos;

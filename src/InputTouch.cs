@@ -9,7 +9,7 @@ public class InputTouch : MonoBehaviour
 	/// Each frame touchPos moves 40% toward the raw position at 0.6; a jump of 100 px becomes 40
 	/// px.
 	/// </summary>
-	public	float	touchInterpRate		= 0.6f;	// 慣性率 値が大きいほど移動後の停止が早い
+	public	float	touchInterpRate		= 0.6f;	// 慣性率 値が大きいほど移動後の停止が遅い
 	public	float	mouseRate			= 0.3f;	// マウス移動倍率
 	public	float	mouseScrollRate		= 100f;	// マウスホイール倍率
 

@@ -26,10 +26,9 @@ public class MenuCommonButtonShadow : MonoBehaviour
         {
             transform.localScale = ParentSprite.transform.localScale;
 
-            UISprite _selfSprite = GetComponent<UISprite>();
             m_SelfSprite.color = new Color(m_SelfSprite.color.r, m_SelfSprite.color.g, m_SelfSprite.color.b, ParentSprite.color.a * 0.5f);
 
-            _selfSprite.enabled = ParentSprite.gameObject.activeInHierarchy;
+            m_SelfSprite.enabled = ParentSprite.gameObject.activeInHierarchy;
         }
     }
 }//class MenuCommonButtonShadow

@@ -57,7 +57,7 @@ public class MenuCommonNumberCountAnime : MonoBehaviour
             yield break;
         }
 
-		int now_num = owner.Number;
+		int start_num = owner.Number;
         // Starting one below the current number makes the first frame count as a change, so the
         // tick sound plays at once.
         int pre_num = owner.Number - 1;
@@ -69,7 +69,7 @@ public class MenuCommonNumberCountAnime : MonoBehaviour
 			float rat = Mathf.Min(time/m_dulation,1.0f);
 			
 			// The int cast truncates, e.g. counting from 3 to 10 at rat 0.5 gives 6.5, shown as 6.
-			owner.Number = (int)Mathf.Lerp(now_num,ToNumber,rat);
+			owner.Number = (int)Mathf.Lerp(start_num,ToNumber,rat);
             owner.UpdateNumberIcon(true);
             if (owner.Number != pre_num && m_seCount)
                 AudioSource.PlayClipAtPoint(m_seCount, Vector3.zero);

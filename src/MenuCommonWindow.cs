@@ -113,6 +113,6 @@ public class MenuCommonWindow : MonoBehaviour
             default:
                 break;
         }
-        this.m_ContentRoot.transform.localPosition = local_pos;
+        this.m_ContentRoot.localPosition = local_pos;
     }
 }

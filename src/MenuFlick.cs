@@ -36,7 +36,7 @@ public class MenuFlick : MonoBehaviour
   }
 
   //--------------------------------------------------------
-  /// <summary>加速度</summary>
+  /// <summary>フリックとみなす速度の下限</summary>
   //--------------------------------------------------------
   [SerializeField]
   private float m_Acceleration = 10.0f;
@@ -180,18 +180,18 @@ public class MenuFlick : MonoBehaviour
 
         // Runs only when the speed test set no flag, so the receiver is notified at most once per
         // release.
-        float _abs_x = Mathf.Abs( m_move.x );
-        float _abs_y = Mathf.Abs( m_move.y );
+        float abs_x = Mathf.Abs( m_move.x );
+        float abs_y = Mathf.Abs( m_move.y );
 
 
         bool over_x = false;
         bool over_y = false;
         // The threshold is half the size on each axis. The default 640x1136 needs 320 horizontally
         // or 568 vertically.
-        if( _abs_x >= ( m_Size.x / 2.0f ) ){
+        if( abs_x >= ( m_Size.x / 2.0f ) ){
           over_x = true;
         }
-        if( _abs_y >= ( m_Size.y / 2.0f ) ){
+        if( abs_y >= ( m_Size.y / 2.0f ) ){
           over_y = true;
         }
 
@@ -203,7 +203,7 @@ public class MenuFlick : MonoBehaviour
 	        m_flicked_dir_y = Mathf.Sign( m_move.y );
         }else if( ( over_x == true  )&& ( over_y == true  ) ){ // 両方範囲外.
           // When both axes pass, the longer distance wins and a tie goes to x.
-          if( _abs_x >= _abs_y ){
+          if( abs_x >= abs_y ){
             m_is_flicked_x = true;
             m_flicked_dir_x = Mathf.Sign( m_move.x );
           }else{
@@ -234,7 +234,7 @@ public class MenuFlick : MonoBehaviour
     // Stored last, so drags arriving after release are ignored by OnDrag. A press while disabled is
     // not taken, and neither are its drags and release.
     m_is_press = _pressed && this.enabled;
-  }//end Press()
+  }//end OnPress()
 
 
 

@@ -83,21 +83,21 @@ public class UICtrlManager {
 		
 		// menu.
 		if ( type == ControlType.Menu ) {
-			// search all ugui's camera.
-			UICamera[] cm = Object.FindObjectsOfType( typeof( UICamera ) ) as UICamera[];
+			// search all NGUI's camera.
+			UICamera[] cameras = Object.FindObjectsOfType( typeof( UICamera ) ) as UICamera[];
 			
 			// change state.
-			foreach( UICamera d in cm ) {
+			foreach( UICamera cam in cameras ) {
 				// The flag is stored for every type, but cameras are switched only for Menu.
 				// FindObjectsOfType skips inactive objects, so their cameras keep their state.
-				if ( d != null ) {
+				if ( cam != null ) {
 					// disable.
 					if ( !is_enable ) {
-						SwitchControlUICamera( d, false );
+						SwitchControlUICamera( cam, false );
 					}
 					// enable.
 					else if ( is_enable ) {
-						SwitchControlUICamera( d, true );
+						SwitchControlUICamera( cam, true );
 					}
 				}
 			}
